@@ -1,0 +1,10 @@
+namespace Jalrelix.Api
+{
+    public interface IHasSearchRequestBody
+    {
+        /// <summary>
+        /// Lets shared code reach the search body of different command types.
+        /// </summary>
+        SearchRequestBody Body { get; }
+    }
+}

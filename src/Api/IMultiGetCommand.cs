@@ -1,0 +1,10 @@
+namespace Jalrelix.Api
+{
+    public interface IMultiGetCommand<TSource>
+    {
+        /// <summary>
+        /// Sends the request and returns every fetched document together.
+        /// </summary>
+        MultiGetResult<TSource> Execute();
+    }
+}
