@@ -25,7 +25,7 @@ namespace Jalrelix
             get { return this.concatenation; }
             set
             {
-                concatenation.ValidateNotNullArgument("value");
+                value.ValidateNotNullArgument("value");
                 concatenation = value;
             }
         }

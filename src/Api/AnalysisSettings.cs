@@ -23,6 +23,7 @@ namespace Jalrelix.Api
             if (value.IsNull())
             {
                 writer.WriteNull();
+                return;
             }
             var settings = (AnalysisSettings)value;
 

@@ -40,6 +40,7 @@ namespace Jalrelix.Api
             if (value.IsNull())
             {
                 writer.WriteNull();
+                return;
             }
             var analyzer = (Analyzer)value;
 

@@ -106,7 +106,7 @@ namespace Jalrelix.Api.Ids
 
         public override bool Equals(object obj)
         {
-            return Id.Equals(obj);
+            return Id.Equals((obj as DocumentId)?.Id ?? obj);
         }
 
         public override int GetHashCode()

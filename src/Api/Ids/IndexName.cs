@@ -76,7 +76,7 @@ namespace Jalrelix.Api.Ids
 
         public override bool Equals(object obj)
         {
-            return Id.Equals(obj);
+            return Id.Equals((obj as IndexName)?.Id ?? obj);
         }
 
         public override int GetHashCode()

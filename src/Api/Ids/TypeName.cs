@@ -19,7 +19,7 @@ namespace Jalrelix.Api.Ids
         {
             if (id == null)
             {
-                throw new InvalidIndexIdException(id, "Invalid type id. Id cannot be null: " + id + ".");
+                throw new InvalidTypeIdException(id, "Invalid type id. Id cannot be null: " + id + ".");
             }
 
             if (!Regex.IsMatch(id, validIdRegex, RegexOptions.Compiled))
@@ -95,7 +95,7 @@ namespace Jalrelix.Api.Ids
 
         public override bool Equals(object obj)
         {
-            return Id.Equals(obj);
+            return Id.Equals((obj as TypeName)?.Id ?? obj);
         }
 
         public override int GetHashCode()
