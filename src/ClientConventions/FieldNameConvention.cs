@@ -43,7 +43,7 @@ namespace Jalrelix.ClientConventions
         /// </summary>
         public string GetFieldNameForSearch(Expression fieldSelector, Language language)
         {
-            if (language == null || language.FieldSuffix == null)
+            if (language.FieldSuffix == null)
             {
                 return GetFieldNameForAnalyzed(fieldSelector);
             }
