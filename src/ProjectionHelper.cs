@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
@@ -337,12 +338,12 @@ namespace Jalrelix
                 }
             }
             
-            // Only longs up to Int32.MaxValue are narrowed. A larger value stays long and fails
-            // the typed constant.
-            if ((memberReturnType == typeof(int) || memberReturnType == typeof(int?)) && field is Int64 && (long)field <= Int32.MaxValue)
+            // json.net turns whole numbers into long and fractions into double, so they are
+            // converted back to the member's numeric or enum type here.
+            var valueType = Nullable.GetUnderlyingType(memberReturnType) ?? memberReturnType;
+            if ((field is Int64 || field is Double) && field.GetType() != valueType && (valueType.IsPrimitive || valueType.IsEnum || valueType == typeof(decimal)))
             {
-                //json.net will turn int into long, so casting it back here. This will probably need further treatment in the future.
-                field = Convert.ToInt32((long)field);
+                field = valueType.IsEnum ? Enum.ToObject(valueType, field) : Convert.ChangeType(field, valueType, CultureInfo.InvariantCulture);
             }
 
             if (typeof(System.Collections.IEnumerable).IsAssignableFrom(memberReturnType) && field is Newtonsoft.Json.Linq.JArray)

@@ -15,7 +15,7 @@ namespace Jalrelix
             // Puts a backslash before each match, so "a+b" becomes "a\+b".
             string quotedValue = SpecialCharactersRx.Replace(value, "\\$1");
             if (quotedValue.IndexOf(' ') != -1 || quotedValue == "")
-                quotedValue = String.Format("{0}", quotedValue);
+                quotedValue = String.Format("\"{0}\"", quotedValue);
 
             return quotedValue;
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Web;
 using Jalrelix.Api.Ids;
 using Jalrelix.Helpers;
 using Jalrelix.Helpers.Text;
@@ -105,7 +106,7 @@ namespace Jalrelix.Api
 
 			if (Routing.IsNotNull())
 			{
-				querystringParams.Add(new KeyValuePair<string, string>("routing", this.Routing));
+				querystringParams.Add(new KeyValuePair<string, string>("routing", HttpUtility.UrlEncode(this.Routing)));
 			}
 
 			// For example, an empty body with routing r gives "q=*&routing=r".

@@ -45,7 +45,7 @@ namespace Jalrelix.Api
 
 			if (Routing.IsNotNull())
 			{
-				querystringParams.Add(new KeyValuePair<string, string>("routing", this.Routing));
+				querystringParams.Add(new KeyValuePair<string, string>("routing", HttpUtility.UrlEncode(this.Routing)));
 			}
 
 			if (Refresh.HasValue)
@@ -68,9 +68,7 @@ namespace Jalrelix.Api
 
 			if (!Parent.IsNullOrEmpty())
 			{
-				// Parent is lower-cased, so parent values that differ only in case send the same
-				// parameter.
-				querystringParams.Add(new KeyValuePair<string, string>("parent", this.Parent.ToLowerInvariant()));
+				querystringParams.Add(new KeyValuePair<string, string>("parent", HttpUtility.UrlEncode(this.Parent)));
 			}
 
 			if (Replication.HasValue)

@@ -78,11 +78,16 @@ namespace Jalrelix.Api
             {
                 // A 404 still carries a JSON body, so it is read here before deciding whether this
                 // is a real failure.
-                var responseStream = webException.Response.GetResponseStream();
+                // An unreachable server or a timeout gives no response, and so no body.
+                string responseText = null;
+                if (webException.Response.IsNotNull())
+                {
+                    var responseStream = webException.Response.GetResponseStream();
 
-                var reader = new StreamReader(responseStream, Encoding.UTF8);
+                    var reader = new StreamReader(responseStream, Encoding.UTF8);
 
-                var responseText = reader.ReadToEnd();
+                    responseText = reader.ReadToEnd();
+                }
 
                 // When the document with the specified id doesn't exist ElasticSearch will respond with a 404 Not Found status code
                 // but the response body still contains data, so we check if we got that data and return it instead of throwing a WebException
@@ -103,15 +108,14 @@ namespace Jalrelix.Api
 
                 // Every other failure, including a 404 without usable data, is rethrown with the
                 // response body attached for diagnosis.
-                throw new ServiceException(webException.Message + Environment.NewLine + responseText);
+                throw new ServiceException(webException.Message + Environment.NewLine + responseText, webException);
             }
         }
 
         #endregion
 
         /// <summary>
-        /// Builds "key=value" pairs joined by "&amp;"; values are not URL-encoded, so routing or
-        /// preference with reserved characters reach the server as written.
+        /// Builds "key=value" pairs joined by "&amp;"; routing and preference are URL-encoded.
         /// </summary>
         private string GetQueryString()
         {
@@ -120,7 +124,7 @@ namespace Jalrelix.Api
 
             if (Routing.IsNotNull())
             {
-                parameters.Add(new KeyValuePair<string, string>("routing", Routing));
+                parameters.Add(new KeyValuePair<string, string>("routing", HttpUtility.UrlEncode(Routing)));
             }
 
             if (Fields.IsNotNull() && Fields.Any())
@@ -132,7 +136,7 @@ namespace Jalrelix.Api
 
             if (Preference.IsNotNull())
             {
-                parameters.Add(new KeyValuePair<string, string>("preference", Preference));
+                parameters.Add(new KeyValuePair<string, string>("preference", HttpUtility.UrlEncode(Preference)));
             }
 
             if (Refresh.HasValue)

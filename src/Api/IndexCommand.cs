@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Web;
 using Jalrelix.Api.Ids;
@@ -82,7 +83,7 @@ namespace Jalrelix.Api
 
             if (Routing.IsNotNull())
             {
-                parameters.Add(new KeyValuePair<string, string>("routing", Routing));
+                parameters.Add(new KeyValuePair<string, string>("routing", HttpUtility.UrlEncode(Routing)));
             }
 
             if (Refresh.HasValue)
@@ -99,7 +100,7 @@ namespace Jalrelix.Api
             {
                 // Sent in whole or fractional seconds with an "s" suffix, e.g. 90 seconds gives
                 // "timeout=90s".
-                parameters.Add(new KeyValuePair<string, string>("timeout", Timeout.Value.TotalSeconds.ToString().ToLowerInvariant() + "s"));
+                parameters.Add(new KeyValuePair<string, string>("timeout", Timeout.Value.TotalSeconds.ToString(CultureInfo.InvariantCulture).ToLowerInvariant() + "s"));
             }
 
             if (Consistency.HasValue)
@@ -111,14 +112,13 @@ namespace Jalrelix.Api
 
             if (!Percolate.IsNullOrEmpty())
             {
-                // Percolate and Parent are lowered before sending, so mixed-case parent ids are
-                // changed on the wire.
+                // Percolate is lowered before sending.
                 parameters.Add(new KeyValuePair<string, string>("percolate", Percolate.ToLowerInvariant()));
             }
 
             if (!Parent.IsNullOrEmpty())
             {
-                parameters.Add(new KeyValuePair<string, string>("parent", Parent.ToLowerInvariant()));
+                parameters.Add(new KeyValuePair<string, string>("parent", HttpUtility.UrlEncode(Parent)));
             }
 
             if(Replication.HasValue)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Web;
 using Jalrelix.Api.Ids;
 using Jalrelix.Connection;
 using Jalrelix.Helpers;
@@ -91,7 +92,7 @@ namespace Jalrelix.Api
 
         private static string GetCacheKey(string requestBody, string url)
         {
-            var cacheKey = url.GetHashCode() + "||" + HttpVerbs.Post + "||" + requestBody.GetHashCode();
+            var cacheKey = url + "||" + HttpVerbs.Post + "||" + requestBody;
 
             return cacheKey;
         }
@@ -139,7 +140,7 @@ namespace Jalrelix.Api
 
             if (Routing.IsNotNull())
             {
-                parameters.Add(new KeyValuePair<string, string>("routing", Routing));
+                parameters.Add(new KeyValuePair<string, string>("routing", HttpUtility.UrlEncode(Routing)));
             }
 
             if (SearchType.HasValue)

@@ -58,7 +58,7 @@ namespace Jalrelix.Json
             // Interceptors run in list order, and each one sees the renames of the ones before it.
             foreach (var interceptor in this.ObjectContractInterceptors)
             {
-                interceptor.ModifyContract(contract);
+                contract = interceptor.ModifyContract(contract);
             }
 
             return contract;

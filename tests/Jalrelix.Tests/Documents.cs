@@ -12,6 +12,7 @@ namespace Jalrelix.Tests
         public List<string> Tags { get; set; }
         public int Price { get; set; }
         public double? Rating { get; set; }
+        public float Weight { get; set; }
         public DateTime Published { get; set; }
         public bool InStock { get; set; }
         public GeoLocation Location { get; set; }

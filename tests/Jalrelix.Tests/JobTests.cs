@@ -66,23 +66,27 @@ namespace Jalrelix.Tests
             var child = client.Index(new Article { Id = 5, Title = "Child" }, command =>
             {
                 command.Id = "child";
-                command.Parent = "1";
+                command.Parent = "Shelf";
             });
+            client.Index(new Article { Id = 6 }, command => command.Id = "Shelf");
+            var parents = TestServer.Commands(client).Count(new SearchRequestBody { Query = new HasChildQuery(typeName, new QueryStringQuery("Child")) });
+            parents.Indexes.Add(client.DefaultIndex);
             var bulk = client.Index(new Article { Id = 2, Title = "Two" }, new Article { Id = 3, Title = "Three" });
             var actions = TestServer.Commands(client).Bulk(new BulkAction[]
             {
-                new BulkCreateAction(client.DefaultIndex, typeName, "4", new Article { Id = 4, Title = "Four" }),
+                new BulkCreateAction(client.DefaultIndex, typeName, @"shelf\4", new Article { Id = 4, Title = "Four" }),
                 new BulkDeleteAction(client.DefaultIndex, typeName, "3")
             }).Execute();
 
             Assert.Equal(new[] { "1", typeName, "1" }, new[] { first.Id, first.Type, first.Version.ToString() });
             Assert.Equal(2, second.Version);
             Assert.Equal("child", child.Id);
-            Assert.Throws<ServiceException>(() => client.Index(new Article { Id = 1 }, command => command.Version = 1));
+            Assert.Equal(1, parents.Execute().Count);
+            Assert.Throws<ServiceException>(() => client.Index(new Article { Id = 1 }, command => { command.Routing = "shelf#1"; command.Version = 1; }));
             Assert.Equal(new[] { "2", "3" }, bulk.Items.Where(x => x.Ok).Select(x => x.Id));
             Assert.Equal(new[] { "Create", "Delete" }, actions.Items.Where(x => x.Ok).Select(x => x.ActionType.ToString()));
             Assert.Equal("One again", client.Get<Article>(1).Title);
-            Assert.Equal("Four", client.Get<Article>(4).Title);
+            Assert.Equal(new[] { "Four", "Two" }, client.Get<Article>(@"shelf\4", 2).Select(x => x.Source.Title));
             Assert.Null(client.Get<Article>(3));
 
             var stored = TestServer.Commands(client).Get<JObject>(client.DefaultIndex, typeName, "2").Execute().Source;
@@ -108,6 +112,7 @@ namespace Jalrelix.Tests
             Assert.Null(withMeta.Source.Body);
             Assert.False(missing.Exists);
             Assert.Null(client.Get<Article>(99));
+            Assert.Throws<ServiceException>(() => new Client("http://localhost:" + TestServer.FreePort() + "/", client.DefaultIndex).Get<Article>(1));
         }
 
         [Fact]
@@ -162,8 +167,10 @@ namespace Jalrelix.Tests
             Assert.Equal(2, results.TotalMatching);
             Assert.Equal(new[] { 2, 1 }, results.Select(x => x.Id));
             Assert.Empty(client.Search<Article>().For("red").InField(x => x.Title).Ids());
-            Assert.Equal(new[] { 3, 2, 1 }, client.Search<Article>().For("gamma apple").InField(x => x.Body).AndInField(x => x.Title, 5).Ids());
-            Assert.Equal(new[] { 2 }, client.Search<Article>().For("beta red").InFields(x => x.Title, x => x.Tags).Ids());
+            Assert.Equal(new[] { 1 }, client.Search<Article>().For("red apple").Ids());
+            client.Index(new Article { Id = 4, Title = "Apple", Tags = new List<string> { "beta" } });
+            Assert.Equal(new[] { 4, 2, 1 }, client.Search<Article>().For("apple").InField(x => x.Body).AndInField(x => x.Title, 5).Ids());
+            Assert.Equal(new[] { 2, 4 }, client.Search<Article>().For("beta").InFields(x => x.Title, x => x.Tags).SortedIds());
             Assert.Equal("Body$$string.en", highlighted.Hits.Single().Highlights.Single().FieldName);
             Assert.Contains("<em>dessert</em>", highlighted.Hits.Single().Highlights.Single().Single());
         }
@@ -251,7 +258,7 @@ namespace Jalrelix.Tests
             client.Index(new Dog { Id = 10, Name = "Rex" }, new Cat { Id = 11, Name = "Tom" });
 
             var projected = client.Search<Article>().For("dessert")
-                .Select(x => new { x.Title, x.Tags, Body = x.Body.AsHighlighted(new HighlightSpec { PreTag = "[", PostTag = "]" }) })
+                .Select(x => new { x.Title, x.Tags, x.Weight, Body = x.Body.AsHighlighted(new HighlightSpec { PreTag = "[", PostTag = "]" }) })
                 .GetResult().Single();
             var summaries = client.Search<Article>()
                 .Select(x => new Summary { Name = x.Title })
@@ -260,6 +267,7 @@ namespace Jalrelix.Tests
 
             Assert.Equal("Alpha", projected.Title);
             Assert.Equal(new[] { "a", "b" }, projected.Tags);
+            Assert.Equal(1.5f, projected.Weight);
             Assert.Equal("red apple pie, a sweet [dessert]", projected.Body);
             Assert.Equal(new[] { "Alpha", "Gamma", "Rex", "beta" }, summaries.Select(x => x.Name).OrderBy(x => x, StringComparer.Ordinal));
             Assert.Equal(new[] { "Rex", "Tom" }, client.Search<Animal>().GetResult().Select(x => x.Name).OrderBy(x => x));

@@ -65,7 +65,7 @@ namespace Jalrelix.Tests
         }
 
         [Fact]
-        public void InvalidNamesAreRefused()
+        public void NamesAreValidatedConvertedAndCompared()
         {
             var commands = TestServer.Commands(client);
 
@@ -74,7 +74,9 @@ namespace Jalrelix.Tests
             Assert.Throws<InvalidTypeIdException>(() => (TypeName)(string)null);
             Assert.Throws<ArgumentException>(() => commands.CreateIndex("Upper"));
             Assert.Throws<ArgumentException>(() => commands.DeleteIndex("Upper"));
-            Assert.Equal((DocumentId)"same", (DocumentId)"same");
+            Assert.Equal(new object[] { (DocumentId)"same", (IndexName)"same", (TypeName)"same" }, new object[] { (DocumentId)"same", (IndexName)"same", (TypeName)"same" });
+            Assert.Equal((DocumentId)(string)null, (DocumentId)(string)null);
+            Assert.Equal(new[] { "20120101T000000.0000000", "20120101T000000.0000000" }, new string[] { (DocumentId)new DateTime(2012, 1, 1), (TypeName)new DateTime(2012, 1, 1) });
         }
 
         [Fact]

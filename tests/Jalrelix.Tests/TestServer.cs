@@ -17,14 +17,22 @@ namespace Jalrelix.Tests
     {
         private static readonly Lazy<SearchServer.Server> server = new Lazy<SearchServer.Server>(() =>
         {
+            var started = new SearchServer.Server(FreePort());
+            started.Start();
+            return started;
+        });
+
+        /// <summary>
+        /// A loopback port that nothing listens on.
+        /// </summary>
+        public static int FreePort()
+        {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            var started = new SearchServer.Server(port);
-            started.Start();
-            return started;
-        });
+            return port;
+        }
 
         public static string Url
         {
@@ -66,7 +74,7 @@ namespace Jalrelix.Tests
             client.Index(
                 new Article
                 {
-                    Id = 1, Title = "Alpha", Body = "red apple pie, a sweet dessert", Tags = new List<string> { "a", "b" }, Price = 5, Rating = 4.5,
+                    Id = 1, Title = "Alpha", Body = "red apple pie, a sweet dessert", Tags = new List<string> { "a", "b" }, Price = 5, Rating = 4.5, Weight = 1.5f,
                     Published = new DateTime(2012, 1, 1), InStock = true, Location = new GeoLocation(59.33, 18.06),
                     Items = new List<Item> { new Item { Id = 1, Code = "X1" } }
                 },

@@ -5,8 +5,7 @@ using Jalrelix.Helpers;
 namespace Jalrelix.Api.Ids
 {
     /// <summary>
-    /// Writes a value's ToString() wrapped in quotes without escaping, so quotes or backslashes in
-    /// it reach the output as they are.
+    /// Writes a value's ToString() as a JSON string, escaping quotes and backslashes in it.
     /// </summary>
     public class AsStringConverter : JsonConverter
     {
@@ -18,7 +17,7 @@ namespace Jalrelix.Api.Ids
                 return;
             }
 
-            writer.WriteRawValue("\"" + value + "\"");
+            writer.WriteValue(value.ToString());
         }
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)

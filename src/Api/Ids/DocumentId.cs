@@ -1,6 +1,7 @@
 namespace Jalrelix.Api.Ids
 {
     using System;
+    using System.Globalization;
     using System.Text.RegularExpressions;
     using Newtonsoft.Json;
 
@@ -40,8 +41,8 @@ namespace Jalrelix.Api.Ids
         private string Id { get; set; }
 
         /// <summary>
-        /// Numbers and dates are converted with ToString() under the current culture. The resulting
-        /// text must still match the pattern.
+        /// Numbers are converted with ToString() under the current culture. The resulting text must
+        /// still match the pattern.
         /// </summary>
         public static implicit operator DocumentId(int id)
         {
@@ -71,9 +72,12 @@ namespace Jalrelix.Api.Ids
             return Create(id.ToString());
         }
 
+        /// <summary>
+        /// Dates are written without whitespace, e.g. "20120101T000000.0000000".
+        /// </summary>
         public static implicit operator DocumentId(DateTime id)
         {
-            return Create(id.ToString());
+            return Create(id.ToString("yyyyMMdd'T'HHmmss.fffffff", CultureInfo.InvariantCulture));
         }
 
         public static implicit operator DocumentId(string id)
@@ -106,12 +110,12 @@ namespace Jalrelix.Api.Ids
 
         public override bool Equals(object obj)
         {
-            return Id.Equals((obj as DocumentId)?.Id ?? obj);
+            return obj != null && Equals(Id, obj is DocumentId ? ((DocumentId)obj).Id : obj);
         }
 
         public override int GetHashCode()
         {
-            return Id.GetHashCode();
+            return Id == null ? 0 : Id.GetHashCode();
         }
     }
 }

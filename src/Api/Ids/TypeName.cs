@@ -1,6 +1,7 @@
 namespace Jalrelix.Api.Ids
 {
     using System;
+    using System.Globalization;
     using System.Text.RegularExpressions;
     using Newtonsoft.Json;
 
@@ -60,9 +61,12 @@ namespace Jalrelix.Api.Ids
             return Create(id.ToString());
         }
 
+        /// <summary>
+        /// Dates are written with word characters and a dot only, e.g. "20120101T000000.0000000".
+        /// </summary>
         public static implicit operator TypeName(DateTime id)
         {
-            return Create(id.ToString());
+            return Create(id.ToString("yyyyMMdd'T'HHmmss.fffffff", CultureInfo.InvariantCulture));
         }
 
         public static implicit operator TypeName(string id)
